@@ -478,7 +478,7 @@ namespace IPSwitcher
         private void edtIP_KeyPress(object sender, KeyPressEventArgs e)
         {
             // 0-9, 退格 和 小数点
-            e.Handled = !Regex.IsMatch(e.KeyChar.ToString(), @"[0-9|\.|\b]");
+            e.Handled = !Regex.IsMatch(e.KeyChar.ToString(), @"[0-9\.\b]");
         }
 
         /// <summary>
