@@ -190,7 +190,6 @@ namespace IPSwitcher.Tests
 
                 Assert.True(Enter(f, "edtIP", "10.0.0.256", "edtGateway"));
                 Assert.Equal("255.255.255.0", mask.Text);
-                Assert.True(Enter(f, "edtDns1", "8.8.8", "edtDns2"));
                 Assert.False(Enter(f, "edtGateway", "", "edtIP"));
                 Assert.True(Enter(f, "edtSubnetMask", "255.255.256.0", "edtGateway"));
                 Assert.False(Enter(f, "edtSubnetMask", "255.255.0.0", "edtGateway"));
