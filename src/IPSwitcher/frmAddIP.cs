@@ -509,7 +509,7 @@ namespace IPSwitcher
                 {
                     this.edtSubnetMask.Text = "255.0.0.0";
                 }
-                if ((first >= 127) && (first <= 191))
+                if ((first >= 128) && (first <= 191))
                 {
                     this.edtSubnetMask.Text = "255.255.0.0";
                 }

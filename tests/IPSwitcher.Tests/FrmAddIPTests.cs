@@ -187,6 +187,8 @@ namespace IPSwitcher.Tests
                 Assert.Equal("255.255.0.0", mask.Text);
                 Assert.False(Enter(f, "edtIP", "192.168.0.5", "edtGateway"));
                 Assert.Equal("255.255.255.0", mask.Text);
+                Assert.False(Enter(f, "edtIP", "127.0.0.1", "edtGateway"));
+                Assert.Equal("255.255.255.0", mask.Text);
 
                 Assert.True(Enter(f, "edtIP", "10.0.0.256", "edtGateway"));
                 Assert.Equal("255.255.255.0", mask.Text);
