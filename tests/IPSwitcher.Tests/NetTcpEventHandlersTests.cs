@@ -3,7 +3,7 @@ using Xunit;
 
 namespace IPSwitcher.Tests
 {
-    public class NetEmailsTests
+    public class NetTcpEventHandlersTests
     {
         event NetTcpClientEventHandler Client;
         event NetTcpClientSentEventHandler Sent;
