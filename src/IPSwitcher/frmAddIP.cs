@@ -406,51 +406,44 @@ namespace IPSwitcher
         {
             using (frmAddIP frm = new frmAddIP())
             {
-                try
+                // 读取系统网卡
+                frm.cbNetCards.Items.AddRange(frm.ipSwitcher.GetNetCards());
+                if (isEdit)
                 {
-                    // 读取系统网卡
-                    frm.cbNetCards.Items.AddRange(frm.ipSwitcher.GetNetCards());
-                    if (isEdit)
-                    {
-                        frm.edtName.Text = pro.Name;
-                        // IndexOf gives -1 when the saved adapter is no longer listed, which
-                        // leaves no adapter selected.
-                        frm.cbNetCards.SelectedIndex= frm.cbNetCards.Items.IndexOf(pro.NetcardName);
-                        frm.rbAutoIp.Checked = pro.DHCPEnabled;
-                        frm.rbSetIp.Checked = !pro.DHCPEnabled;
-                        // Edit mode expects each list to hold at least one entry, and Dns two
-                        // entries when AutoDNS is false.
-                        frm.edtIP.Text =pro.Ip[0];
-                        frm.edtSubnetMask.Text = pro.SubnetMask[0];
-                        frm.edtGateway.Text = pro.Gateway[0];
-                        frm.rbAutoDNS.Checked = pro.AutoDNS;
-                        frm.rbSetDNS.Checked = !pro.AutoDNS;
-                        frm.edtDns1.Text = pro.AutoDNS ? "" : pro.Dns[0];
-                        frm.edtDns2.Text = pro.AutoDNS ? "" : pro.Dns[1];
-                    }
+                    frm.edtName.Text = pro.Name;
+                    // IndexOf gives -1 when the saved adapter is no longer listed, which
+                    // leaves no adapter selected.
+                    frm.cbNetCards.SelectedIndex= frm.cbNetCards.Items.IndexOf(pro.NetcardName);
+                    frm.rbAutoIp.Checked = pro.DHCPEnabled;
+                    frm.rbSetIp.Checked = !pro.DHCPEnabled;
+                    // Edit mode expects each list to hold at least one entry, and Dns two
+                    // entries when AutoDNS is false.
+                    frm.edtIP.Text =pro.Ip[0];
+                    frm.edtSubnetMask.Text = pro.SubnetMask[0];
+                    frm.edtGateway.Text = pro.Gateway[0];
+                    frm.rbAutoDNS.Checked = pro.AutoDNS;
+                    frm.rbSetDNS.Checked = !pro.AutoDNS;
+                    frm.edtDns1.Text = pro.AutoDNS ? "" : pro.Dns[0];
+                    frm.edtDns2.Text = pro.AutoDNS ? "" : pro.Dns[1];
+                }
 
-                    DialogResult dlDialogResult = frm.ShowDialog();
-                    // Replaced even on cancel, so the caller gets an empty profile unless OK was
-                    // pressed.
-                    pro = new Property();
-                    if (dlDialogResult == DialogResult.OK)
-                    {
-                        pro.Name= frm.edtName.Text;
-                        pro.NetcardName = frm.cbNetCards.Text;
-                        pro.DHCPEnabled = frm.rbAutoIp.Checked;
-                        pro.Ip.AddRange(new string[] { frm.edtIP.Text });
-                        pro.SubnetMask.AddRange(new string[] { frm.edtSubnetMask.Text });
-                        pro.Gateway.AddRange(new string[] { frm.edtGateway.Text });
-                        pro.AutoDNS = frm.rbAutoDNS.Checked;
-                        // Both name server fields are stored, even when blank or automatic.
-                        pro.Dns.AddRange(new string[] { frm.edtDns1.Text, frm.edtDns2.Text });
-                    }
-                    return dlDialogResult;
-                }
-                finally
+                DialogResult dlDialogResult = frm.ShowDialog();
+                // Replaced even on cancel, so the caller gets an empty profile unless OK was
+                // pressed.
+                pro = new Property();
+                if (dlDialogResult == DialogResult.OK)
                 {
-                    frm.Dispose();
+                    pro.Name= frm.edtName.Text;
+                    pro.NetcardName = frm.cbNetCards.Text;
+                    pro.DHCPEnabled = frm.rbAutoIp.Checked;
+                    pro.Ip.AddRange(new string[] { frm.edtIP.Text });
+                    pro.SubnetMask.AddRange(new string[] { frm.edtSubnetMask.Text });
+                    pro.Gateway.AddRange(new string[] { frm.edtGateway.Text });
+                    pro.AutoDNS = frm.rbAutoDNS.Checked;
+                    // Both name server fields are stored, even when blank or automatic.
+                    pro.Dns.AddRange(new string[] { frm.edtDns1.Text, frm.edtDns2.Text });
                 }
+                return dlDialogResult;
             }
         }
 
