@@ -436,9 +436,9 @@ namespace IPSwitcher
                     pro.Name= frm.edtName.Text;
                     pro.NetcardName = frm.cbNetCards.Text;
                     pro.DHCPEnabled = frm.rbAutoIp.Checked;
-                    pro.Ip.AddRange(new string[] { frm.edtIP.Text });
-                    pro.SubnetMask.AddRange(new string[] { frm.edtSubnetMask.Text });
-                    pro.Gateway.AddRange(new string[] { frm.edtGateway.Text });
+                    pro.Ip.Add(frm.edtIP.Text);
+                    pro.SubnetMask.Add(frm.edtSubnetMask.Text);
+                    pro.Gateway.Add(frm.edtGateway.Text);
                     pro.AutoDNS = frm.rbAutoDNS.Checked;
                     // Both name server fields are stored, even when blank or automatic.
                     pro.Dns.AddRange(new string[] { frm.edtDns1.Text, frm.edtDns2.Text });
@@ -525,8 +525,7 @@ namespace IPSwitcher
                 @"\.(25[0-5]|2[0-4]\d|1\d\d|\d\d|\d)\.(25[0-5]|2[0-4]\d|1\d\d|\d\d|\d)$",RegexOptions.Compiled);
             // Checks only for four dot-separated values from 0 to 255; the bit pattern of the mask
             // is not checked.
-            Match rm = r.Match(edtSubnetMask.Text);
-            if (!rm.Success)
+            if (!r.IsMatch(edtSubnetMask.Text))
             {
                 MessageBox.Show("请输入合法的 IP 地址！", "提示", MessageBoxButtons.OK,
                     MessageBoxIcon.Asterisk);
